@@ -199,9 +199,8 @@ public class BattlePanel : MonoBehaviour
         foreach (var item in ScenceManager.Instance().curCockList)
         {
             var bullet = item.arrowRef;
-            // The += changes the bullet's level in place and also passes the new value, nine
-            // levels higher, to UpdataLevel.
-            item.UpdataLevel(bullet.level += 9);
+            // UpdataLevel raises both the bullet's level and its data's level by nine.
+            item.UpdataLevel(9);
         }
     }
     private void OnShowSetting()

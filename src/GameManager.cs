@@ -130,8 +130,8 @@ public class GameManager : MonoBehaviour
             lastChieckenNum = int.Parse(temps[2]);
             preSkillDataStr = temps[3];
         }
-        // Clearing drops the default entry 0. Without a saved key, the list stays empty.
-        unLockedWeaponIndex.Clear();
+        // The start weapon 0 always stays unlocked.
+        unLockedWeaponIndex = new List<int> { 0 };
         string WeaponKey = "unLockWeapon";
         if (PlayerPrefs.HasKey(WeaponKey))
         {
@@ -231,6 +231,7 @@ public class GameManager : MonoBehaviour
     public void SetMapDataAndEnterByPre()
     {
         mapID = preMapId;
+        mapType = preMapType;
         SkillManager.Instance().InitSkillStore();
         SkillManager.Instance().SetCurSkillTypeList(preSkillDataStr);
         MonsterCommand.Instance().InitMonsterByMap(mapID);

@@ -216,6 +216,7 @@ public class SettingPanel : MonoBehaviour
                     }
                 }
                 cockSettingUnits[i].FlashData(index);
+                choicedWeaponList[i] = index;
             }
             // The toggle follows the weapon found in the saved data, overriding the earlier choice
             // of button 0.

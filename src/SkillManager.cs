@@ -720,6 +720,7 @@ public class SkillManager : MonoBehaviour
     void ShowSkillInfo(SkillType type)
     {
         skillInfo.text = GameManager.Instance().skillDefData[(int)type].content;
+        deltalBut.gameObject.SetActive(true);
     }
     IEnumerator OveUseSkill()
     {

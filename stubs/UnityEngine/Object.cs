@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -60,6 +61,11 @@ namespace UnityEngine
             return Clone(original, position, parent);
         }
 
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+        }
+
         public static void Destroy(Object obj, float t = 0f)
         {
             if (obj)
@@ -71,6 +77,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(source, null, map);
+            copy.name = source.name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component c && !(c is Transform))
                     CopyFields(c, (Component)pair.Value, c.GetType(), map);

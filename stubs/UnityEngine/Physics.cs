@@ -118,12 +118,6 @@ namespace UnityEngine
             return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(b => b.enabled).ToList();
         }
 
-        static bool Overlap(BoxCollider a, BoxCollider b)
-        {
-            Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
-            return amin.x < bmax.x && bmin.x < amax.x && amin.y < bmax.y && bmin.y < amax.y && amin.z < bmax.z && bmin.z < amax.z;
-        }
-
         internal static void Step(float dt)
         {
             foreach (Rigidbody rb in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
@@ -134,19 +128,19 @@ namespace UnityEngine
                     rb.transform.position += rb.velocity * dt;
                 }
             // Sweep along x: a new overlap of two boxes, one with a Rigidbody, on layers that touch.
-            List<BoxCollider> boxes = Boxes().OrderBy(b => b.Min.x).ToList();
+            var boxes = Boxes().Select(b => (box: b, min: b.Min, max: b.Max, layer: b.gameObject.layer, body: b.GetComponentInParent<Rigidbody>() != null))
+                .OrderBy(b => b.min.x).ToArray();
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
             List<(BoxCollider, BoxCollider)> fresh = new List<(BoxCollider, BoxCollider)>();
-            for (int i = 0; i < boxes.Count; i++)
-                for (int j = i + 1; j < boxes.Count && boxes[j].Min.x < boxes[i].Max.x; j++)
+            for (int i = 0; i < boxes.Length; i++)
+                for (int j = i + 1; j < boxes.Length && boxes[j].min.x < boxes[i].max.x; j++)
                 {
-                    BoxCollider a = boxes[i], b = boxes[j];
-                    int la = a.gameObject.layer, lb = b.gameObject.layer;
-                    if (ignored.Contains(System.Math.Min(la, lb) * 32 + System.Math.Max(la, lb)) || !Overlap(a, b))
+                    var a = boxes[i];
+                    var b = boxes[j];
+                    if (!(a.body || b.body) || ignored.Contains(System.Math.Min(a.layer, b.layer) * 32 + System.Math.Max(a.layer, b.layer))
+                        || !(a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z))
                         continue;
-                    if (a.GetComponentInParent<Rigidbody>() == null && b.GetComponentInParent<Rigidbody>() == null)
-                        continue;
-                    (BoxCollider, BoxCollider) key = a.GetHashCode() < b.GetHashCode() ? (a, b) : (b, a);
+                    (BoxCollider, BoxCollider) key = a.box.GetHashCode() < b.box.GetHashCode() ? (a.box, b.box) : (b.box, a.box);
                     now.Add(key);
                     if (!contacts.Contains(key))
                         fresh.Add(key);
