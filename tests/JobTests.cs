@@ -281,7 +281,7 @@ public class JobTests : GameTest
         Do("wait 0.1");
         Assert.Equal(50, UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == "TestVfx(Clone)"));
         MonsterCommand.Instance().curMonsterList.Clear();
-        Do("wait 4");
+        Do("wait 2.5");
         Assert.InRange(SpaceShip.Instance().transform.position.y, 6, 6.1f);
     }
 
