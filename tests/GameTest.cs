@@ -18,6 +18,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        UnityEngine.Random.InitState(7);
         PlayerPrefs.path = prefs;
         Application.logMessageReceived += log.Add;
         Launch();

@@ -207,22 +207,24 @@ public class JobTests : GameTest
         Do("click showInfoBut", "click cockUnit0/coinBut", "click CockInfoPanel/view/closeBut");
         UseSlot(0);
         Do("wait 4");
-        int mapID = Game.mapID, coins = Game.coinNum, chicks = ScenceManager.Instance().curChickenList.Count;
+        int mapID = Game.mapID, chicks = ScenceManager.Instance().curChickenList.Count;
         string[] save = PlayerPrefs.GetString("battleSave").Split('_');
-        Assert.Equal("0|" + mapID + "|" + coins + "|2", save[0]);
+        string[] run = save[0].Split('|');
+        Assert.Equal(new[] { "0", mapID.ToString(), "2" }, new[] { run[0], run[1], run[3] });
         Assert.Equal(3, JsonUtility.FromJson<WeaponData>(save[1]).ID);
         Assert.Equal(chicks.ToString(), save[2]);
         Assert.Equal("5", save[3]);
 
         Launch();
-        Do("click goOnBut", "wait 1.5");
+        Do("click goOnBut");
+        Assert.Equal(int.Parse(run[2]), Game.coinNum);
+        Do("wait 1.5");
         Assert.Equal(mapID, Game.mapID);
         Assert.Equal("2", Label("BattlePanel/view/wave"));
         Assert.Equal(chicks, ScenceManager.Instance().curChickenList.Count);
         Assert.All(Cocks, c => Assert.Equal(1, c.arrowRef.data.level));
         Assert.All(Cocks, c => Assert.IsType<Dun>(c.arrowRef));
         Assert.Contains("skill0/icon [rpg]", Show());
-        Assert.True(Game.coinNum >= coins);
     }
 
     [Fact]

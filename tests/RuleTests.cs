@@ -147,10 +147,10 @@ public class RuleTests : GameTest
         Do("click choice0");
         Assert.Equal(9900, Game.coinNum);
         Assert.All(Cocks, c => Assert.Equal(13, c.arrowRef.data.baseSpeed));
-        Skills.choicedUnits[1].FlashData(SkillType.get100Coin, 1);
-        Skills.choicedUnits[2].FlashData(SkillType.addCrossNum, 1);
+        Skills.choicedUnits[1].FlashData(SkillType.addHurtRange, 1);
         Do("click choice1");
         Assert.Contains("ChoiceSkillUnitG", Show());
+        Skills.choicedUnits[2].FlashData(SkillType.addCrossNum, 2);
         Do("click choice2");
         Assert.DoesNotContain("SkillManager/view", Show());
     }
