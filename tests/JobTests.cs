@@ -70,6 +70,7 @@ public class JobTests : GameTest
         Assert.Contains("第1波", Show());
         Assert.Equal(23, Game.maxMonsterNum);
         Do("click speedBut", "wait 40");
+        Assert.DoesNotContain("warringLabel", Show());
         int kills = int.Parse(Label("killMonNum"));
         Assert.True(kills > 0);
         Assert.Equal(300 + 10 * kills, int.Parse(Label("BattlePanel/view/coinNum")));

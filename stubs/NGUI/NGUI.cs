@@ -52,15 +52,11 @@ public class UIButton : MonoBehaviour
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
-    /// <summary>A click: runs onClick while the button is active and enabled, and sets a toggle on it.</summary>
+    /// <summary>A click: runs onClick while the button is active and enabled.</summary>
     public void OnClick()
     {
-        if (!gameObject.activeInHierarchy || !enabled)
-            return;
-        UIToggle toggle = GetComponent<UIToggle>();
-        if (toggle)
-            toggle.Set(true);
-        EventDelegate.Execute(onClick);
+        if (gameObject.activeInHierarchy && enabled)
+            EventDelegate.Execute(onClick);
     }
 }
 
