@@ -20,7 +20,9 @@ public class SkillData
     public SkillData(SkillData other)
     {
         foreach (var field in typeof(SkillData).GetFields())
+        {
             field.SetValue(this, field.GetValue(other));
+        }
     }
 
     /// <summary>

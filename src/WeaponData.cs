@@ -40,7 +40,9 @@ public class WeaponData
     public WeaponData(WeaponData other)
     {
         foreach (var field in typeof(WeaponData).GetFields())
+        {
             field.SetValue(this, field.GetValue(other));
+        }
     }
 
     public void UpdateByLevel(int level)

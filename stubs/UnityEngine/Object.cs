@@ -63,7 +63,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Component
         {
-            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+            return Engine.Active().SelectMany(g => g.components.OfType<T>()).ToArray();
         }
 
         public static void Destroy(Object obj, float t = 0f)

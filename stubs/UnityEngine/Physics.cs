@@ -113,38 +113,30 @@ namespace UnityEngine
             contacts.Clear();
         }
 
-        static List<BoxCollider> Boxes()
+        static List<BoxCollider> Boxes(List<GameObject> active = null)
         {
-            return Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<BoxCollider>()).Where(b => b.enabled).ToList();
+            return (active ?? Engine.Active()).SelectMany(g => g.components.OfType<BoxCollider>()).Where(b => b.enabled).ToList();
         }
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
+            List<GameObject> active = Engine.Active();
+            foreach (Rigidbody rb in active.SelectMany(g => g.components.OfType<Rigidbody>()).ToArray())
                 if (!rb.isKinematic)
                 {
                     if (rb.useGravity)
                         rb.velocity += gravity * dt;
                     rb.transform.position += rb.velocity * dt;
                 }
-            // Sweep along x: a new overlap of two boxes, one with a Rigidbody, on layers that touch.
-            var boxes = Boxes().Select(b => (box: b, min: b.Min, max: b.Max, layer: b.gameObject.layer, body: b.GetComponentInParent<Rigidbody>() != null))
-                .OrderBy(b => b.min.x).ToArray();
+            // A new overlap of two boxes, one with a Rigidbody, on layers that touch: swept along x
+            // for each pair of layers that touch.
+            Dictionary<int, Box[]> layers = Boxes(active).Select(b => new Box(b)).GroupBy(b => b.layer).ToDictionary(g => g.Key, g => g.OrderBy(b => b.min.x).ToArray());
             HashSet<(BoxCollider, BoxCollider)> now = new HashSet<(BoxCollider, BoxCollider)>();
             List<(BoxCollider, BoxCollider)> fresh = new List<(BoxCollider, BoxCollider)>();
-            for (int i = 0; i < boxes.Length; i++)
-                for (int j = i + 1; j < boxes.Length && boxes[j].min.x < boxes[i].max.x; j++)
-                {
-                    var a = boxes[i];
-                    var b = boxes[j];
-                    if (!(a.body || b.body) || ignored.Contains(System.Math.Min(a.layer, b.layer) * 32 + System.Math.Max(a.layer, b.layer))
-                        || !(a.min.y < b.max.y && b.min.y < a.max.y && a.min.z < b.max.z && b.min.z < a.max.z))
-                        continue;
-                    (BoxCollider, BoxCollider) key = a.box.GetHashCode() < b.box.GetHashCode() ? (a.box, b.box) : (b.box, a.box);
-                    now.Add(key);
-                    if (!contacts.Contains(key))
-                        fresh.Add(key);
-                }
+            foreach (int la in layers.Keys)
+                foreach (int lb in layers.Keys)
+                    if (la <= lb && !ignored.Contains(la * 32 + lb))
+                        Sweep(layers[la], la == lb ? null : layers[lb], now, fresh);
             contacts = now;
             foreach ((BoxCollider a, BoxCollider b) in fresh)
             {
@@ -154,15 +146,54 @@ namespace UnityEngine
             }
         }
 
+        class Box
+        {
+            internal readonly BoxCollider box;
+            internal readonly Vector3 min, max;
+            internal readonly int layer;
+            internal readonly bool body;
+
+            internal Box(BoxCollider b)
+            {
+                box = b;
+                min = b.Min;
+                max = b.Max;
+                layer = b.gameObject.layer;
+                body = b.GetComponentInParent<Rigidbody>() != null;
+            }
+        }
+
+        /// <summary>Pairs of one sorted list, or of two, whose boxes overlap.</summary>
+        static void Sweep(Box[] a, Box[] b, HashSet<(BoxCollider, BoxCollider)> now, List<(BoxCollider, BoxCollider)> fresh)
+        {
+            List<Box>[] active = { new List<Box>(), new List<Box>() };
+            int i = 0, j = 0;
+            while (i < a.Length || (b != null && j < b.Length))
+            {
+                bool fromA = b == null || j >= b.Length || (i < a.Length && a[i].min.x <= b[j].min.x);
+                Box x = fromA ? a[i++] : b[j++];
+                List<Box> others = active[b == null || !fromA ? 0 : 1];
+                others.RemoveAll(o => o.max.x <= x.min.x);
+                foreach (Box o in others)
+                    if ((x.body || o.body) && x.min.y < o.max.y && o.min.y < x.max.y && x.min.z < o.max.z && o.min.z < x.max.z)
+                    {
+                        (BoxCollider, BoxCollider) key = x.box.GetHashCode() < o.box.GetHashCode() ? (x.box, o.box) : (o.box, x.box);
+                        if (now.Add(key) && !contacts.Contains(key))
+                            fresh.Add(key);
+                    }
+                active[b == null || fromA ? 0 : 1].Add(x);
+            }
+        }
+
         static void Send(Collider to, Collider other, bool trigger)
         {
             if (!to || !other)
                 return;
             foreach (MonoBehaviour m in to.gameObject.components.OfType<MonoBehaviour>().ToArray())
                 if (trigger)
-                    Engine.Call(m, "OnTriggerEnter", other);
+                    Engine.Call(m, Engine.OnTriggerEnter, other);
                 else
-                    Engine.Call(m, "OnCollisionEnter", new Collision { collider = other });
+                    Engine.Call(m, Engine.OnCollisionEnter, new Collision { collider = other });
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)
