@@ -91,6 +91,7 @@ public class StarGamePanel : MonoBehaviour
     void OnGoOnGame()
     {
         BattlePanel.Instance().Show(true);
+        BattlePanel.Instance().pauseBut.gameObject.SetActive(true);
         GameManager.Instance().SetMapDataAndEnterByPre();
         WeaponData weaponTemp = new WeaponData();
         // Falls back to the first bullet when there is no saved weapon or no ID matches.
