@@ -69,11 +69,39 @@ public abstract class GameTest : IDisposable
         Do("click newGameBut", "click " + level);
     }
 
-    /// <summary>New game confirmed, first skill shop closed, first wave under way.</summary>
-    protected static void Battle(string level = "normalBut")
+    /// <summary>
+    /// Clicks the weapon panel's Confirm, which starts the battle up to day 355 of the year and
+    /// shows the over tip past it. True when the battle started.
+    /// </summary>
+    protected bool Confirm()
     {
-        Field(level);
-        Do("click confirmBut", "wait 1", "click closeChoiceGBut", "wait 3");
+        Do("click confirmBut");
+        bool over = DateTime.Now.DayOfYear > 355;
+        Assert.Equal(over, Show().Contains("OverTip/Label: 试玩已结束"));
+        Assert.Equal(!over, Game.setIsOver);
+        Assert.Equal(!over, log.Contains("log: umeng StarLevel level1"));
+        return !over;
+    }
+
+    /// <summary>A saved run at wave 2 (the first wave that shows Continue and opens the shop), 500 coins, eight chicks.</summary>
+    protected static string SaveOf(int mapType, int mapID, int weaponId)
+    {
+        return mapType + "|" + mapID + "|500|2_" + JsonUtility.ToJson(Game.weaponDefData[weaponId]) + "_8_";
+    }
+
+    /// <summary>A saved run continued with goOnBut: the skill shop before wave 3 is open.</summary>
+    protected static void Continue(int weaponId = 0)
+    {
+        PlayerPrefs.SetString("battleSave", SaveOf(0, 3, weaponId));
+        Launch();
+        Do("click goOnBut", "wait 1");
+    }
+
+    /// <summary>A saved run continued, the skill shop closed, wave 3 under way.</summary>
+    protected static void Battle(int weaponId = 0)
+    {
+        Continue(weaponId);
+        Do("click closeChoiceGBut", "wait 3");
     }
 
     /// <summary>Puts skills on the bar, as a continued run does.</summary>

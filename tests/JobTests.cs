@@ -57,42 +57,41 @@ public class JobTests : GameTest
         Assert.Equal("shieldMonster", MonsterCommand.Instance().monsterUnitList[0].name);
         Do("click weapon2");
         Assert.Contains("cockSetting3/weaponBase <weaponBase2>", Show());
-        Do("click confirmBut");
-        Assert.All(Cocks, c => Assert.Equal(2, c.arrowRef.ID));
-        Assert.True(Game.setIsOver);
+        if (Confirm())
+            Assert.All(Cocks, c => Assert.Equal(2, c.arrowRef.ID));
     }
 
     [Fact]
     public void J4_BattlePlaysWavesKillsForCoinsAndSavesTheNextWave()
     {
         Battle();
-        Assert.Equal("1", Label("BattlePanel/view/wave"));
-        Assert.Contains("第1波", Show());
-        Assert.Equal(23, Game.maxMonsterNum);
+        Assert.Equal("3", Label("BattlePanel/view/wave"));
+        Assert.Contains("第3波", Show());
+        Assert.Equal(29, Game.maxMonsterNum);
         Do("click speedBut", "wait 40");
         Assert.DoesNotContain("warringLabel", Show());
         int kills = int.Parse(Label("killMonNum"));
         Assert.True(kills > 0);
-        Assert.Equal(300 + 10 * kills, int.Parse(Label("BattlePanel/view/coinNum")));
+        Assert.Equal(500 + 10 * kills, int.Parse(Label("BattlePanel/view/coinNum")));
         Assert.Equal(kills.ToString(), Label("energyNum"));
         Assert.True(int.Parse(Label("bulletNum")) >= kills);
         Do("wait 15");
-        Assert.Equal("2", Label("BattlePanel/view/wave"));
-        Assert.StartsWith("0|" + Game.mapID + "|", PlayerPrefs.GetString("battleSave"));
+        Assert.Equal("4", Label("BattlePanel/view/wave"));
+        string[] run = PlayerPrefs.GetString("battleSave").Split('_')[0].Split('|');
+        Assert.Equal(new[] { "0", Game.mapID.ToString(), "4" }, new[] { run[0], run[1], run[3] });
     }
 
     [Fact]
     public void J5_SkillShopBuysRerollsAndCloses()
     {
-        Field();
-        Do("click confirmBut", "wait 1");
+        Continue();
         Skills.choicedUnits[0].FlashData(SkillType.addAttack50, 0);
         Do("click choice0");
-        Assert.Equal(200, Game.coinNum);
+        Assert.Equal(400, Game.coinNum);
         Assert.All(Cocks, c => Assert.Equal(50, c.arrowRef.data.addedAttack));
         Assert.DoesNotContain("choice0", Show());
         Do("click flashSkillBut");
-        Assert.Equal(190, Game.coinNum);
+        Assert.Equal(390, Game.coinNum);
         Assert.Equal("20", Label("flashSkillBut/coinNum"));
         Do("click closeChoiceGBut");
         Assert.DoesNotContain("ChoiceSkillUnitG", Show());
@@ -135,11 +134,11 @@ public class JobTests : GameTest
         Assert.All(Cocks, c => Assert.Equal(new Vector3(5, 2.5f, 0), c.forceTagetPos));
         Do("key Escape", "click ExitPanel/view/cancelBut");
         Assert.DoesNotContain("ExitPanel", Show());
+        Do("key Escape", "click ExitPanel/view/confirmBut");
+        Assert.True(Application.quitRequested);
         Do("click settingBut");
         Assert.Contains("SettingPanel/view/confirmBut", Show());
         Assert.Equal(0, Time.timeScale);
-        Do("click confirmBut", "key Escape", "click ExitPanel/view/confirmBut");
-        Assert.True(Application.quitRequested);
     }
 
     [Fact]
@@ -199,10 +198,7 @@ public class JobTests : GameTest
     [Fact]
     public void J11_ContinueRestoresMapWaveCoinsChicksWeaponAndSkillBar()
     {
-        PlayerPrefs.SetString("unLockWeapon", "0_3");
-        Launch();
-        Field();
-        Do("click weapon3", "click confirmBut", "wait 1", "click closeChoiceGBut", "wait 3");
+        Battle(3);
         Bar(SkillType.skipCurWave, SkillType.rpg);
         Game.coinNum = 500;
         Do("click showInfoBut", "click cockUnit0/coinBut", "click CockInfoPanel/view/closeBut");
@@ -211,7 +207,7 @@ public class JobTests : GameTest
         int mapID = Game.mapID, chicks = ScenceManager.Instance().curChickenList.Count;
         string[] save = PlayerPrefs.GetString("battleSave").Split('_');
         string[] run = save[0].Split('|');
-        Assert.Equal(new[] { "0", mapID.ToString(), "2" }, new[] { run[0], run[1], run[3] });
+        Assert.Equal(new[] { "0", mapID.ToString(), "4" }, new[] { run[0], run[1], run[3] });
         Assert.Equal(3, JsonUtility.FromJson<WeaponData>(save[1]).ID);
         Assert.Equal(chicks.ToString(), save[2]);
         Assert.Equal("5", save[3]);
@@ -221,7 +217,7 @@ public class JobTests : GameTest
         Assert.Equal(int.Parse(run[2]), Game.coinNum);
         Do("wait 1.5");
         Assert.Equal(mapID, Game.mapID);
-        Assert.Equal("2", Label("BattlePanel/view/wave"));
+        Assert.Equal("4", Label("BattlePanel/view/wave"));
         Assert.Equal(chicks, ScenceManager.Instance().curChickenList.Count);
         Assert.All(Cocks, c => Assert.Equal(1, c.arrowRef.data.level));
         Assert.All(Cocks, c => Assert.IsType<Dun>(c.arrowRef));
@@ -236,7 +232,7 @@ public class JobTests : GameTest
             Do("click showTestBut");
         Assert.DoesNotContain("addTenWave", Show());
         Do("click showTestBut", "click addTenWave");
-        Assert.Equal("11", Label("BattlePanel/view/wave"));
+        Assert.Equal("13", Label("BattlePanel/view/wave"));
         int coins = Game.coinNum;
         Do("click addMillionCoin");
         Assert.True(Game.coinNum >= coins + 100000);
@@ -271,9 +267,9 @@ public class JobTests : GameTest
     [Fact]
     public void J14_ShipComesInAndGoesAwaySplashesAndParticleBatch()
     {
-        Field();
+        Continue();
         SpaceShip.Instance().waveV = 0;
-        Do("click confirmBut", "wait 1", "click closeChoiceGBut", "wait 5");
+        Do("click closeChoiceGBut", "wait 6");
         Assert.InRange(SpaceShip.Instance().transform.position.y, 4.1f, 4.2f);
         Monster m = SpawnMonster(0, 0, -2.35f, 10);
         m.OnHurt(100);
@@ -308,8 +304,7 @@ public class JobTests : GameTest
         int coins = Game.coinNum;
         Do("click addCoinByADBut");
         Assert.Equal(coins + 50, Game.coinNum);
-        Assert.Contains("log: umeng StarLevel level1", log);
-        Assert.Contains("log: umeng WaveEvent 0", log);
+        Assert.Contains("log: umeng WaveEvent 2", log);
         Assert.Contains("log: rewarded ad watched", log);
     }
 }

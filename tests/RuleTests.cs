@@ -13,11 +13,6 @@ public class RuleTests : GameTest
         return SettingPanel.Instance().bullets[i];
     }
 
-    static string SaveOf(int mapType, int mapID, int weaponId)
-    {
-        return mapType + "|" + mapID + "|500|6_" + JsonUtility.ToJson(Game.weaponDefData[weaponId]) + "_8_";
-    }
-
     [Fact]
     public void TableReaderSkipsEarlyCommentTypeAndEmptyRowsAndNeverReadsTheLastColumn()
     {
@@ -74,9 +69,9 @@ public class RuleTests : GameTest
         UseSlot(0);
         UseSlot(0);
         Do("wait 4");
-        Assert.Equal(2, Game.curWave);
-        Assert.Equal(20 + 2 * 3 + 50, Game.maxMonsterNum);
-        Assert.Equal(2.8f, Game.spawnMonInterval, 3);
+        Assert.Equal(4, Game.curWave);
+        Assert.Equal(20 + 4 * 3 + 50, Game.maxMonsterNum);
+        Assert.Equal(2.6f, Game.spawnMonInterval, 3);
         GameManager g = Game;
         g.setIsOver = false;
         foreach ((int wave, float interval) in new[] { (25, 1f), (151, 0.6f) })
@@ -87,7 +82,7 @@ public class RuleTests : GameTest
         }
         g.curWave = 61;
         g.InitWaveData();
-        Assert.Equal(76, g.maxMonsterNum);
+        Assert.Equal(82, g.maxMonsterNum);
         g.curWave = 60;
         g.InitWaveData();
         Assert.Equal(35, g.maxMonsterNum);
@@ -128,8 +123,7 @@ public class RuleTests : GameTest
     [Fact]
     public void ShopRefusesTooFewCoinsAndAFullBarTakesPassiveSkillsAndClosesOnTheThirdBuy()
     {
-        Field();
-        Do("click confirmBut", "wait 1");
+        Continue();
         Game.coinNum = 50;
         Skills.choicedUnits[0].FlashData(SkillType.addSpeed, 0);
         Do("click choice0");
@@ -158,8 +152,7 @@ public class RuleTests : GameTest
     [Fact]
     public void RerollPriceDoublesAndFromWave10EachBuyWaitsForAnAdThatHalvesThenFreesTheNext()
     {
-        Field();
-        Do("click confirmBut", "wait 1");
+        Continue();
         Game.coinNum = 1000;
         Do("click flashSkillBut", "click flashSkillBut");
         Assert.Equal(970, Game.coinNum);
@@ -187,8 +180,7 @@ public class RuleTests : GameTest
     [Fact]
     public void WeaponValuesFollowTheLevelUpgradeCostsRiseByTierAndSkillsAreCapped()
     {
-        Field();
-        Do("click confirmBut");
+        Continue();
         Game.setIsOver = false;
         Cock cock = Cocks[0];
         WeaponData d = cock.arrowRef.data;
@@ -342,10 +334,7 @@ public class RuleTests : GameTest
     [Fact]
     public void EverySkillTypeHasAnEffectWhenUsedFromTheBar()
     {
-        PlayerPrefs.SetString("unLockWeapon", "0_3");
-        Launch();
-        Field();
-        Do("click weapon3", "click confirmBut");
+        Continue(3);
         Game.setIsOver = false;
         Destroy(ScenceManager.Instance().curChickenList[0]);
         ScenceManager.Instance().curChickenList.RemoveAt(0);
@@ -379,10 +368,7 @@ public class RuleTests : GameTest
     public void ConfirmIsRefusedWithTheOverTipPastDay355OfTheYear()
     {
         Field();
-        Do("click confirmBut");
-        bool over = DateTime.Now.DayOfYear > 355;
-        Assert.Equal(over, Show().Contains("OverTip/Label: 试玩已结束"));
-        Assert.Equal(!over, Game.setIsOver);
+        Confirm();
     }
 
     [Fact]
@@ -391,8 +377,11 @@ public class RuleTests : GameTest
         PlayerPrefs.SetString("unLockWeapon", "1");
         Launch();
         Field();
-        Do("click weapon1", "click weapon0", "click confirmBut");
-        Assert.All(Cocks, c => Assert.Equal(0, c.arrowRef.ID));
+        Do("click weapon1", "click weapon0");
+        Assert.Equal(0, Game.curWeaponIndex);
+        Assert.Contains("cockSetting0/weaponBase <weaponBase0>", Show());
+        if (Confirm())
+            Assert.All(Cocks, c => Assert.Equal(0, c.arrowRef.ID));
     }
 
     [Fact]
@@ -421,7 +410,7 @@ public class RuleTests : GameTest
         Assert.Contains("weapon2 (button, chosen)", panel);
         Assert.DoesNotContain("weapon0 (button, chosen)", panel);
         Assert.Contains("cockSetting0/weaponBase <weaponBase2>", panel);
-        Do("click confirmBut");
-        Assert.All(Cocks, c => Assert.Equal(2, c.arrowRef.ID));
+        if (Confirm())
+            Assert.All(Cocks, c => Assert.Equal(2, c.arrowRef.ID));
     }
 }
