@@ -29,7 +29,6 @@ public class ArrowBomb : Arrow
                 if (other.gameObject.GetComponentInParent<Monster>().HP > 0)
                 {
                     DoBomb();
-                    SetVfxAndDestroy();
                 }
             }
 
@@ -51,7 +50,6 @@ public class ArrowBomb : Arrow
                 if (collision.gameObject.GetComponentInParent<Monster>().HP > 0)
                 {
                     DoBomb();
-                    SetVfxAndDestroy();
                 }
             }
 

@@ -39,7 +39,7 @@ public class Biao : Arrow
     
     /// <summary>
     /// The arrow becomes physical only once crossings run out. About 20% of the time it then
-    /// bounces back at 1.05–1.1× its speed with a random spin.
+    /// loses its speed along its facing and a little more, glancing back slowly with a random spin.
     /// </summary>
     public override void SetArrowRig(Monster mon)
     {

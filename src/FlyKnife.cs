@@ -26,8 +26,8 @@ public class FlyKnife : Bullet
 
     public override void OnTriggerEvent(Collider other)
     {
-        // Once crossNum reaches 0, triggers are ignored.
-        if(data.crossNum > 0)
+        // Once it has stuck or crossNum reaches 0, triggers are ignored.
+        if(hasAttacked == false && data.crossNum > 0)
         {
             if (other.gameObject.layer == 10)
             {
@@ -110,8 +110,8 @@ public class FlyKnife : Bullet
         }
         else
         {
-            // Deflecting reverses it at 1.05–1.1× its speed, tilted up or down at random and
-            // spinning.
+            // Deflecting takes away its speed along its facing and a little more, so it glances
+            // back slowly, tilted up or down at random and spinning, and falls.
             Vector3 dir = -transform.forward * Random.Range(1.05f, 1.1f) + Vector3.up * Random.Range(-0.2f ,0.4f);
             rig.AddForce(dir * rig.velocity.magnitude,ForceMode.VelocityChange);
             rig.angularVelocity = Vector3.forward * UnityEngine.Random.Range(-50,50);

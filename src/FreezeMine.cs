@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Mine that rolls at 500 degrees per second and freezes its body once flyTime passes.
+/// Mine that rolls at 500 degrees per second and, once flyTime passes, freezes its body and goes off.
 /// </summary>
 public class FreezeMine : Bullet
 {
@@ -24,8 +24,8 @@ public class FreezeMine : Bullet
         if (hasBombed == false && lifeTime >= flyTime)
         {
             rig.isKinematic = true;
-            hasBombed = true;
             DoBomb();
+            hasBombed = true;
         }
         
     }

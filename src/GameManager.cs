@@ -519,6 +519,7 @@ public class GameManager : MonoBehaviour
                     }
                 }
             }
+            sr.Close();
         }
         StartCoroutine(DedayGetTableData(tableName, dataListStr));
     }

@@ -682,7 +682,7 @@ public class SkillManager : MonoBehaviour
                 {
                     if (curSkillIcon)
                     {
-                        Destroy(curSkillIcon);
+                        Destroy(curSkillIcon.gameObject);
                         // Releasing above 200 pixels from the screen bottom uses the skill.
                         // Releasing lower cancels the drag and shows the slot again.
                         if (Input.mousePosition.y > 200)
@@ -1008,7 +1008,7 @@ public class SkillManager : MonoBehaviour
                 b.data = new WeaponData(GameManager.Instance().weaponDefData[b.ID]);
                 b.OnUpdate(GameManager.Instance().curWave);
                 b.gameObject.SetActive(true);
-                b.transform.LookAt(shotV);
+                b.transform.forward = shotV;
                 oriPos = ScenceManager.Instance().cockTList[2].position;
                 oriPos += Vector3.up * Random.Range(-2f, 3f);
                 oriPos.z = Random.Range(-0.05f, 0.05f);

@@ -71,7 +71,7 @@ public class StarGamePanel : MonoBehaviour
         mask.alpha = 1;
         // The short delay before FlashData gives other singletons time to set up in their own
         // Start.
-        yield return new WaitForSeconds(0.3f);
+        yield return new WaitForSecondsRealtime(0.3f);
         FlashData();
         Time.timeScale = 1f;
         float reftime = Time.time;
@@ -169,10 +169,10 @@ public class StarGamePanel : MonoBehaviour
     IEnumerator ShowTip() {
         lockMapTip.alpha = 1f;
         
-        float refTime = Time.time;
+        float refTime = Time.unscaledTime;
         while (true)
         {
-            float timer = Time.time - refTime;
+            float timer = Time.unscaledTime - refTime;
             lockMapTip.alpha = 2- timer;
             if (timer> 2)
             {

@@ -171,6 +171,8 @@ public class JobTests : GameTest
         Assert.Contains("BattlePanel/view/wave", Show());
         Do("wait 40", "click homeBut");
         Assert.Contains("newGameBut", Show());
+        Do("click newGameBut", "click hardBut", "wait 3");
+        Assert.DoesNotContain("lockMapTip", Show());
     }
 
     [Fact]

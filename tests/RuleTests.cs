@@ -278,22 +278,25 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void AFuseWeaponWaitsForItsFlyTimeWhileAContactMineGoesOffAtOnce()
+    public void AFuseWeaponWaitsForItsFlyTimeWhileAMineGoesOffAtOnceOnContactElseAtItsFlyTime()
     {
         Field();
-        Monster a = SpawnMonster(0, 0, -2.35f, 1000), b = SpawnMonster(0, 5, -2.35f, 1000);
-        foreach ((Bullet bullet, Monster target) in new[] { ((Bullet)GameScene.Bullet<Baolei>("Baolei", 6), a), (GameScene.Bullet<FreezeMine>("FreezeMine", 6), b) })
+        Monster a = SpawnMonster(0, 0, -2.35f, 1000), b = SpawnMonster(0, 5, -2.35f, 1000), c = SpawnMonster(0, -3, -2.35f, 1000);
+        foreach ((Bullet bullet, Monster target, float above) in new[] { ((Bullet)GameScene.Bullet<Baolei>("Baolei", 6), a, 0f),
+            (GameScene.Bullet<FreezeMine>("FreezeMine", 6), b, 0f), (GameScene.Bullet<FreezeMine>("FreezeMine", 6), c, 1.4f) })
         {
-            Bullet placed = Fire(bullet, 6, target.transform.position, target.transform.position);
+            Bullet placed = Fire(bullet, 6, target.transform.position + Vector3.up * above, target.transform.position);
             placed.rig.useGravity = false;
             placed.rig.velocity = Vector3.zero;
             placed.SetOwnerAndFlyTime(null, 1);
         }
         Do("wait 0.5");
         Assert.Equal(1000, a.HP);
+        Assert.Equal(1000, c.HP);
         Assert.True(b.HP < 1000);
         Do("wait 1.5");
         Assert.True(a.HP < 1000);
+        Assert.True(c.HP < 1000);
     }
 
     [Fact]

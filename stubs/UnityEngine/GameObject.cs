@@ -106,6 +106,7 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal int wakeFrame;
         internal float wakeTime;
+        internal float wakeRealtime;
     }
 
     public class MonoBehaviour : Behaviour
@@ -141,6 +142,8 @@ namespace UnityEngine
             }
             WaitForSeconds wait = c.routine.Current as WaitForSeconds;
             c.wakeTime = wait == null ? 0 : Time.time + wait.seconds;
+            WaitForSecondsRealtime realWait = c.routine.Current as WaitForSecondsRealtime;
+            c.wakeRealtime = realWait == null ? 0 : Time.unscaledTime + realWait.seconds;
             c.wakeFrame = Time.frameCount + 1;
         }
     }

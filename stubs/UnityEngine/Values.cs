@@ -146,6 +146,16 @@ namespace UnityEngine
         }
     }
 
+    public class WaitForSecondsRealtime
+    {
+        internal readonly float seconds;
+
+        public WaitForSecondsRealtime(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
     public static class Debug
     {
         public static void Log(object message)
