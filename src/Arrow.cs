@@ -145,8 +145,8 @@ public class Arrow : Bullet
             else {
                 // The bounce points roughly backward with a random vertical tilt, scaled by
                 // current speed so faster arrows rebound harder.
-                Vector3 temp = -transform.forward * Random.Range(1.05f,1.1f) + Vector3.up* Random.Range(-0.2f,0.4f);
-                 rig.AddForce(temp* rig.velocity.magnitude,ForceMode.Impulse);
+                Vector3 dir = -transform.forward * Random.Range(1.05f,1.1f) + Vector3.up* Random.Range(-0.2f,0.4f);
+                 rig.AddForce(dir* rig.velocity.magnitude,ForceMode.Impulse);
                 rig.angularVelocity = Vector3.forward* Random.Range(-50,50);
             }      
 

@@ -77,7 +77,7 @@ public class BattlePanel : MonoBehaviour
         });
         EventDelegate.Add(pauseBut.onClick, () =>
         {
-            OnPuse();
+            OnPause();
         });
         EventDelegate.Add(addTenWave.onClick, () =>
         {
@@ -168,7 +168,7 @@ public class BattlePanel : MonoBehaviour
         speedBut.transform.Find("Label").GetComponent<UILabel>().text = "×" + curSpeed;
     }
     private bool curPauseState = false;
-    private void OnPuse()
+    private void OnPause()
     {
 
         curPauseState = !curPauseState;
@@ -241,14 +241,14 @@ public class BattlePanel : MonoBehaviour
     }
     private float refTime;
     public GameObject pointPrefab;
-    private int prefrount;
+    private int preFrameCount;
     /// <summary>
     /// Runs in OnGUI, which can be called several times a frame, but GetMouseButtonUp holds for the
     /// whole frame, so repeat calls set the same target.
     /// </summary>
     void OnGUI()
     {
-        prefrount = Time.frameCount;
+        preFrameCount = Time.frameCount;
         RaycastHit hit;
         // Clicks over NGUI widgets, or before setIsOver is set, do not redirect the birds.
         if (!UICamera.isOverUI && GameManager.Instance().setIsOver && Input.GetMouseButtonUp(0)
@@ -265,7 +265,7 @@ public class BattlePanel : MonoBehaviour
         }
     }
     public Vector3 forceTagetPos;
-    private void SetCockTareget(Monster hitMon)
+    private void SetCockTarget(Monster hitMon)
     {
         forceTagetPos = hitMon.transform.position;
 
@@ -277,14 +277,14 @@ public class BattlePanel : MonoBehaviour
 
     }
 
-    DG.Tweening.Tween t;
-    DG.Tweening.Tween a;
+    Tween moveTween;
+    Tween fadeTween;
     public void Warring(string str)
     {
         // Killing both tweens first lets a new warning restart cleanly instead of fighting a
         // fading one.
-        t.Kill();
-        a.Kill();
+        moveTween.Kill();
+        fadeTween.Kill();
         warringLabel.text = str;
         warringLabel.gameObject.SetActive(true);
         warringLabel.transform.localPosition = Vector3.up * 100f;
@@ -293,10 +293,10 @@ public class BattlePanel : MonoBehaviour
 
         // Stays visible for one second, then rises from 100 to 500 over 1.5 s and is hidden when
         // the move ends.
-        t = DOTween.To(() => { return warringLabel.transform.localPosition; }, (x) => { warringLabel.transform.localPosition = x; }, Vector3.up * 500f, 1.5f).SetDelay(1f).OnComplete(HIdeWarrring);
-        a = DOTween.To(() => { return warringLabel.color; }, (x) => { warringLabel.color = x; }, new Color(0, 0, 0, 0), 1.5f).SetDelay(1f);
+        moveTween = DOTween.To(() => { return warringLabel.transform.localPosition; }, (x) => { warringLabel.transform.localPosition = x; }, Vector3.up * 500f, 1.5f).SetDelay(1f).OnComplete(HideWarring);
+        fadeTween = DOTween.To(() => { return warringLabel.color; }, (x) => { warringLabel.color = x; }, new Color(0, 0, 0, 0), 1.5f).SetDelay(1f);
     }
-    void HIdeWarrring()
+    void HideWarring()
     {
         warringLabel.gameObject.SetActive(false);
     }

@@ -17,10 +17,10 @@ public class CockUnit : MonoBehaviour
     void UpdateByCoin() {
         // Coins are only deducted when the balance covers the cost; the panel is refreshed either
         // way.
-        int coinNum = ScenceManager.Instance().curCockList[index].GetUpdateCost();
-        if (GameManager.Instance().coinNum >= coinNum)
+        int costNum = ScenceManager.Instance().curCockList[index].GetUpdateCost();
+        if (GameManager.Instance().coinNum >= costNum)
         {
-            GameManager.Instance().coinNum -= coinNum;
+            GameManager.Instance().coinNum -= costNum;
             ScenceManager.Instance().curCockList[index].UpdataLevel(1);
         }
         CockInfoPanel.Instance().FlashData();

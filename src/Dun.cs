@@ -128,16 +128,16 @@ public class Dun : Bullet
 
         Vector3 targetPos = owner.transform.position;
         
-        // This is a time limit, not a height: distance over (speed + 2). For 6 units at speed 4 it
+        // The time allowed to fly back: distance over (speed + 2). For 6 units at speed 4 it
         // is 1 s. The loop also ends within 0.5 units.
-        float preHeight = (this.transform.position - targetPos).magnitude / (data.speed + 2);
+        float backTime = (this.transform.position - targetPos).magnitude / (data.speed + 2);
 
         float refTime = Time.time;
         while (true)
         {
             Vector3 dir = targetPos - this.transform.position;
             this.transform.position += dir.normalized * (data.speed  + 2)*  Time.deltaTime;
-            if (Time.time - refTime > preHeight || dir.magnitude < 0.5f)
+            if (Time.time - refTime > backTime || dir.magnitude < 0.5f)
             {
                 break;
             }

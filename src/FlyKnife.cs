@@ -106,7 +106,7 @@ public class FlyKnife : Bullet
             this.transform.position = pos;
             rig.isKinematic = true;
             rig.velocity = Vector3.zero;
-            DoDestoyDelay();
+            DoDestroyDelay();
         }
         else
         {
@@ -153,7 +153,7 @@ public class FlyKnife : Bullet
         }
     }
 
-    public void DoDestoyDelay()
+    public void DoDestroyDelay()
     {
         Destroy(this.gameObject, 3);
     }

@@ -70,12 +70,12 @@ public class GameManager : MonoBehaviour
         SkillManager.Instance().FlashCurSkillUnits();
     }
 
-    public void UpdateEnemy(int enemyNum, bool isAdd = true)
+    public void UpdateEnergy(int num, bool isAdd = true)
     {
         if (isAdd)
-            energyNum += enemyNum;
+            energyNum += num;
         else
-            energyNum -= enemyNum;
+            energyNum -= num;
     }
 
     // Use this for initialization
@@ -521,7 +521,7 @@ public class GameManager : MonoBehaviour
             }
             sr.Close();
         }
-        StartCoroutine(DedayGetTableData(tableName, dataListStr));
+        StartCoroutine(DelayGetTableData(tableName, dataListStr));
     }
 
     private string GetStreamingAssetsPath(string fileName = "")
@@ -595,7 +595,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Parsing waits one frame after the read.
     /// </summary>
-    private IEnumerator DedayGetTableData(string tableName, List<string> dataListStr)
+    private IEnumerator DelayGetTableData(string tableName, List<string> dataListStr)
     {
         yield return null;
         ReadDefCSV(tableName, dataListStr);

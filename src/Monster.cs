@@ -40,7 +40,7 @@ public class Monster : MonoBehaviour
             HP = 0;
             GameManager.Instance().killMonNum++;
             GameManager.Instance().UpdateCoin((int)(MonsterCommand.Instance().mapData.coin * (1 + GameManager.Instance().outputRate)));
-            GameManager.Instance().UpdateEnemy(1);
+            GameManager.Instance().UpdateEnergy(1);
             MonsterCommand.Instance().curMonsterList.Remove(this);
             rig.isKinematic = false;
             Destroy(gameObject, 1.5f);

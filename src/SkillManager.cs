@@ -35,8 +35,8 @@ public class SkillManager : MonoBehaviour
                                                                 SkillType.subNextWaveMon30preHP,SkillType.subNextWaveMon50preHP,SkillType.subNextWaveMon75preHP};
     public Dictionary<SkillType, int> skillUsedNum = new Dictionary<SkillType, int>();
 
-    List<SkillType> canUserdSkillList = new List<SkillType>();
-    public List<SkillType> unLockedSkillList = new List<SkillType>();  //未解锁的技能
+    List<SkillType> canUsedSkillList = new List<SkillType>();
+    public List<SkillType> lockedSkillList = new List<SkillType>();  //未解锁的技能
     bool showDel = false;
     bool inADUnlock = false;
     int unLockStep = -1;
@@ -92,8 +92,8 @@ public class SkillManager : MonoBehaviour
     /// </summary>
     public void InitSkillStore()
     {
-        canUserdSkillList.Clear();
-        unLockedSkillList.Clear();
+        canUsedSkillList.Clear();
+        lockedSkillList.Clear();
         GetSavedSkillNumData();
         skillTypeList.Clear();
         foreach (SkillUnit unit in skillUnits)
@@ -111,11 +111,11 @@ public class SkillManager : MonoBehaviour
                 if (GameManager.Instance().skillDefData[ind].unLock == 1
                     || GameManager.Instance().unLockedSkillIndex.Contains(ind))
                 {
-                    canUserdSkillList.Add(types[i]);
+                    canUsedSkillList.Add(types[i]);
                 }
                 else
                 {
-                    unLockedSkillList.Add(types[i]);
+                    lockedSkillList.Add(types[i]);
                 }
                 if (!skillUsedNum.ContainsKey(types[i]))
                 {
@@ -127,11 +127,11 @@ public class SkillManager : MonoBehaviour
         // Both are still counted in skillUsedNum.
         if (GameManager.Instance().curWeaponIndex != 3)
         {
-            canUserdSkillList.Remove(SkillType.addPingpangNum);
+            canUsedSkillList.Remove(SkillType.addPingpangNum);
         }
         if (GameManager.Instance().curWeaponIndex != 2 && GameManager.Instance().curWeaponIndex != 3)
         {
-            canUserdSkillList.Remove(SkillType.addHurtRange);
+            canUsedSkillList.Remove(SkillType.addHurtRange);
         }
     }
     /// <summary>
@@ -322,7 +322,7 @@ public class SkillManager : MonoBehaviour
         }
     }
     [ContextMenu("ShowChoicedUnits")]
-    void Teset()
+    void Test()
     {
         ShowChoicedUnits();
     }
@@ -355,13 +355,13 @@ public class SkillManager : MonoBehaviour
     {
         choicedTypeList.Clear();
         List<SkillType> tempList = new List<SkillType>();
-        for (int i = 0; i < canUserdSkillList.Count; i++)
+        for (int i = 0; i < canUsedSkillList.Count; i++)
         {
-            SkillData data = GameManager.Instance().skillDefData[(int)canUserdSkillList[i]];
+            SkillData data = GameManager.Instance().skillDefData[(int)canUsedSkillList[i]];
             if (data.lowWave <= GameManager.Instance().curWave &&
                 data.highWave >= GameManager.Instance().curWave)
             {
-                tempList.Add(canUserdSkillList[i]);
+                tempList.Add(canUsedSkillList[i]);
             }
         }
         // Rejection sampling: a random eligible skill is kept only if a 0..99 roll is below its
@@ -421,7 +421,7 @@ public class SkillManager : MonoBehaviour
         if (test)
         {
             test = false;
-            Teset();
+            Test();
         }
         if (ChoiceSkillUnitG.activeSelf)
         {
@@ -701,7 +701,7 @@ public class SkillManager : MonoBehaviour
                         {
                             StopCoroutine(OverUseSkillE);
                         }
-                        OverUseSkillE = OveUseSkill();
+                        OverUseSkillE = OverUseSkill();
                         StartCoroutine(OverUseSkillE);
 
                     }
@@ -722,7 +722,7 @@ public class SkillManager : MonoBehaviour
         skillInfo.text = GameManager.Instance().skillDefData[(int)type].content;
         deltalBut.gameObject.SetActive(true);
     }
-    IEnumerator OveUseSkill()
+    IEnumerator OverUseSkill()
     {
         // Waits a moment so BattlePanel.Show runs after this frame's release handling. It uses
         // scaled time, so at timeScale 0.1 it lasts about 0.1 s of real time.
@@ -732,14 +732,14 @@ public class SkillManager : MonoBehaviour
     /// <summary>
     /// 使用底部技能
     /// </summary>
-    /// <param name="userdUnit"></param>
-    public void OnUseSkill(SkillUnit userdUnit)
+    /// <param name="usedUnit"></param>
+    public void OnUseSkill(SkillUnit usedUnit)
     {
-        OnActiveSkill(userdUnit.type);
+        OnActiveSkill(usedUnit.type);
         int ind = 0;
         for (int i = 0; i < skillUnits.Count; i++)
         {
-            if (skillUnits[i] == userdUnit)
+            if (skillUnits[i] == usedUnit)
             {
                 ind = i;
                 break;
@@ -758,7 +758,7 @@ public class SkillManager : MonoBehaviour
             }
         }
         // The slot was hidden during the drag. It is shown again after the list has been redrawn.
-        userdUnit.gameObject.SetActive(true);
+        usedUnit.gameObject.SetActive(true);
     }
     void OnActiveSkill(SkillType type)
     {
