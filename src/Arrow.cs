@@ -15,10 +15,9 @@ public class Arrow : Bullet
     {
         // Attack gains 30 minus level, so the bonus shrinks per level: level 0 adds 30, level 29
         // adds 1, and from 30 on nothing.
-        int levelTemp = 30 - level;
         if (level<30)
         {
-            data.attack += levelTemp;
+            data.attack += 30 - level;
         }        
     }
 
@@ -63,10 +62,9 @@ public class Arrow : Bullet
                         hasAttacked = true;
                         SetArrowRig(rootMonster);
                     }
-                    var rateTemp = Random.Range(0,100);
                     // A roll under criptRate deals 100000 damage, a one-shot; criptRate 15 gives
                     // 15 in 100.
-                    if (rateTemp < data.criptRate)
+                    if (Random.Range(0,100) < data.criptRate)
                     {
                         rootMonster.OnHurt(100000);
                     }
@@ -111,10 +109,9 @@ public class Arrow : Bullet
             //大于20关之后有概率向下穿刺，掉落到地面
             if (GameManager.Instance().curWave>20)
             {
-                var rateTemp =Random.Range(0,100);
                 // After wave 20 about 29 in 100 arrows, rolls 71 to 99, glance off instead of
                 // sticking.
-                if (rateTemp>70)
+                if (Random.Range(0,100)>70)
                 {
                     stuckInMonster = false;
                 }
@@ -161,8 +158,7 @@ public class Arrow : Bullet
         {
             if (collision.gameObject.layer == 10)
             {
-                var temp =collision.gameObject.GetComponentInParent<Monster>().HP;
-                if (temp > 0)
+                if (collision.gameObject.GetComponentInParent<Monster>().HP > 0)
                 {
                     data.crossNum--;
                     if (data.crossNum <= 0)

@@ -198,7 +198,6 @@ public class BattlePanel : MonoBehaviour
     {
         foreach (var item in ScenceManager.Instance().curCockList)
         {
-            var bullet = item.arrowRef;
             // UpdataLevel raises both the bullet's level and its data's level by nine.
             item.UpdataLevel(9);
         }

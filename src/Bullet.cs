@@ -51,7 +51,7 @@ public class Bullet : MonoBehaviour
     {
         if (tailVfx)
         {
-            GameObject go = Instantiate(tailVfx, this.transform.position, Quaternion.identity, this.transform);
+            Instantiate(tailVfx, this.transform.position, Quaternion.identity, this.transform);
         }
         
     }

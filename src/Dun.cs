@@ -107,7 +107,7 @@ public class Dun : Bullet
         }
         else
         {
-            StartCoroutine((GoBackE()));
+            StartCoroutine(GoBackE());
         }
     }
 

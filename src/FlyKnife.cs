@@ -84,10 +84,8 @@ public class FlyKnife : Bullet
     void SetArrowRig(Monster mon)
     {
 
-        Transform monTransform = mon.transform;
-
         bool canSetActor = true;
-        if ((GameManager.Instance().curWave) > 20)
+        if (GameManager.Instance().curWave > 20)
         {
             if (Random.Range(0, 100) > 70)
             {
@@ -100,7 +98,7 @@ public class FlyKnife : Bullet
         
         if (canSetActor)
         {
-            this.transform.parent = monTransform;
+            this.transform.parent = mon.transform;
             Vector3 pos = this.transform.position;
             pos.z = 0.1f;
             this.transform.position = pos;

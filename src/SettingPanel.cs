@@ -108,7 +108,7 @@ public class SettingPanel : MonoBehaviour
         else {
             // Only indices 1 to 3 have a tip; a locked index 0 or one above 3 would throw
             // KeyNotFoundException.
-            lockWeaponTip.text = warringDic[(int)curWeaponIndex];
+            lockWeaponTip.text = warringDic[curWeaponIndex];
             // A running fade is stopped first so repeated clicks restart the tip at full opacity
             // instead of fighting over alpha.
             if (ResetWarringTipE != null)
@@ -133,7 +133,7 @@ public class SettingPanel : MonoBehaviour
             float timer = Time.time-refTime;
             // Alpha stays clamped at full for the first second, then fades to 0 over the next; at
             // timer 1.5 it is 0.5.
-            lockWeaponTip.alpha =2- (timer);
+            lockWeaponTip.alpha =2- timer;
             if (Time.time-refTime>2)
             {
                 break;

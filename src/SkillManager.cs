@@ -962,7 +962,7 @@ public class SkillManager : MonoBehaviour
     IEnumerator DoShot(SkillType type)
     {
         //弹射数为基础数+波数*0.1
-        int shotNum = 10 + GameManager.Instance().curWave / 10; ;
+        int shotNum = 10 + GameManager.Instance().curWave / 10;
         if (shotNum > 40)
         {
             shotNum = 40;

@@ -25,7 +25,7 @@ public class SkillUnit : MonoBehaviour
     public void FlashData(SkillType type) {
         this.type = type;
         // A none slot is hidden and its collider disabled so it cannot be clicked.
-        boxCollider.enabled = type == SkillType.none ? false : true;
+        boxCollider.enabled = type != SkillType.none;
         bg.alpha = type == SkillType.none ? 0 : 1;
         coinNum.transform.parent.GetComponent<UISprite>().alpha = type == SkillType.none ? 0 : 1;
         icon.alpha = type == SkillType.none ? 0 : 1;
