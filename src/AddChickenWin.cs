@@ -24,9 +24,9 @@ public class AddChickenWin : MonoBehaviour
     private void OnConfirm()
     {
         gameObject.SetActive(false);
-        // Eight minus the current count; at eight or more the loop runs zero times and an empty
-        // list is passed on.
-        var num = 8 - ScenceManager.Instance().curChickenList.Count;
+        // The full flock minus the current count; at eight or more the loop runs zero times and an
+        // empty list is passed on.
+        var num = GameManager.Instance().totalCheckenNum - ScenceManager.Instance().curChickenList.Count;
         List<int> createList = new List<int>();
         for (int i = 0; i < num; i++)
         {

@@ -458,7 +458,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    #region 读取CVS配置文件
+    #region 读取CSV配置文件
     private void LoadDataByLocalTable(string tableName)
     {
         string str = GetStreamingAssetsPath(tableName);

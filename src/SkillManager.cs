@@ -785,7 +785,7 @@ public class SkillManager : MonoBehaviour
             case SkillType.addAllChecken:
                 // Fills up to eight chickens. Each new one gets a random kind, 0 to 2. If eight or
                 // more already exist, none are added.
-                int addCount = 8 - ScenceManager.Instance().curChickenList.Count;
+                int addCount = GameManager.Instance().totalCheckenNum - ScenceManager.Instance().curChickenList.Count;
                 List<int> newCheckenList = new List<int>();
                 for (int i = 0; i < addCount; i++)
                 {
